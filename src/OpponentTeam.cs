@@ -143,7 +143,7 @@ public class OpponentTeam : MonoBehaviour {
 		lastAIPosition = ballRigidbody.position;
 	}
 	
-	public void Reset(bool orderedPowerup) {
+	public void Reset(bool orderedPowerup = false) {
 		if(opponent != null) {
 			Debug.Log(opponentCount + " opponents.");
 			
