@@ -255,7 +255,11 @@ public class Game : MonoBehaviour {
 					}
 				}
 				
-				guiScript.CheckLoudspeaker(Input.mousePosition,true);
+				if(guiScript.CheckLoudspeaker(Input.mousePosition,true)) {
+					Settings.ToggleMusicAndSFX();
+					soundAndAnimation.UpdateMusicSettings();
+					soundAndAnimation.PlayTap();
+				}
 				guiScript.OptionsButton(false);
 				guiScript.AppstoreButton(false);
 			}
@@ -1154,6 +1158,7 @@ public class Game : MonoBehaviour {
 	}
 	
 	public void ToggleTrail(bool b) {
+		ball.trailRenderer.enabled = b;
 	}
 	
 	public void ToggleCatapult(bool b) {

@@ -40,6 +40,7 @@ public class Snapshot : MonoBehaviour {
 		snapShot = new Texture2D(renderTexture.width,renderTexture.height);		
 		snapShot.ReadPixels(new Rect(0,0,renderTexture.width,renderTexture.height),0,0,false);
 		snapShot.Apply();
+		System.IO.File.WriteAllBytes(Application.persistentDataPath + "/kindofsoccer.png", snapShot.EncodeToPNG());
 	}
 
 }

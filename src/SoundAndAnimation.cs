@@ -477,7 +477,7 @@ public class SoundAndAnimation : MonoBehaviour {
 	{
 		if (sfxOn)
 		{
-			sfxSource.PlayOneShot(roundLost[1]);
+			sfxSource.PlayOneShot(roundLost[index]);
 		}
 	}
 }
