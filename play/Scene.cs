@@ -126,6 +126,7 @@ public class Scene {
 		ballObject.AddComponent<SphereCollider>().radius = 0.03f;
 		Rigidbody ballBody = ballObject.AddComponent<Rigidbody>();
 		ballBody.drag = 0.5f;
+		ballBody.mass = 0.6f;
 		Rend(ballObject, null);
 		TrailRenderer trail = Obj("Trail", ballObject.transform, Vector3.zero).AddComponent<TrailRenderer>();
 		trail.enabled = false;
@@ -186,11 +187,11 @@ public class Scene {
 		GameObject playerPrefab = Obj("Player", prefabs, Vector3.zero, 9);
 		playerPrefab.AddComponent<MeshFilter>();
 		Rend(playerPrefab, playerMaterial);
-		Trigger(playerPrefab, 0.05f);
+		Trigger(playerPrefab, 0.06f);
 		GameObject opponentPrefab = Obj("Opponent", prefabs, Vector3.zero, 10);
 		opponentPrefab.AddComponent<MeshFilter>();
 		Rend(opponentPrefab, opponentMaterial);
-		Trigger(opponentPrefab, 0.05f);
+		Trigger(opponentPrefab, 0.06f);
 		Opponent opponent = opponentPrefab.AddComponent<Opponent>();
 		opponent.opponentSkinTypes = Many(2, i => new Mesh());
 		opponent.standardOpponentMaterial = opponentMaterial;
@@ -434,7 +435,7 @@ public class Scene {
 		reinforcements.soldierTransform = Many(4, i => {
 			GameObject soldier = Obj("Soldier" + i, null, new Vector3(300, 0, 0), 9);
 			soldier.tag = "soldier";
-			Trigger(soldier, 0.05f);
+			Trigger(soldier, 0.06f);
 			Rend(soldier, playerMaterial, false);
 			return soldier.transform;
 		});

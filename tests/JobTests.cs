@@ -20,3 +20,45 @@ public class JobTests {
 		}
 	}
 }
+
+public class JobTests2 {
+	[Fact]
+	public void DragBeginsAMatchAndAShortDragDoesNot() {
+		using (Run r = new Run()) {
+			r.Down(480, 200);
+			r.Move(480, 160);
+			r.Up(480, 160);
+			Assert.Equal(0, r.State);
+			r.Begin();
+			Assert.Equal(1, r.State);
+			Assert.False(r.s.gui.talnotia.enabled);
+			Assert.Contains("sound music-loop-", r.Out);
+			r.Wait(20);
+			Assert.True(r.s.gui.titleTransform.position.y > 1.7f);
+			Assert.StartsWith("Pass", r.s.tutorial.tutorialText.text);
+		}
+		using (Run r = new Run(RuntimePlatform.Android)) {
+			r.Begin();
+			Assert.True(r.s.gui.gethimTransform.renderer.enabled);
+			Assert.False(r.s.tutorial.tutorialText.enabled);
+		}
+	}
+
+	[Fact]
+	public void PassReachesATeammate() {
+		using (Run r = new Run(prefs: Run.Level(1))) {
+			r.Wait(30);
+			int target = r.Closest(new Vector3(0.5f, 0, 0), t => t.position != Vector3.zero);
+			r.BeginAndPass(target);
+			r.Wait(20);
+			Assert.Contains("sound ball-hit", r.Out);
+			Assert.Contains("sound ball-arrive", r.Out);
+			Assert.True(Vector3.Distance(r.Ball, r.Players[target].position) < 0.1f);
+			Assert.True(r.s.ball.IsShootable());
+			Assert.True(r.s.gui.refereeArrowTransform.position.y < 10);
+			Assert.Equal(2, r.Field<int>(r.s.game, "ballWayPointsIndex"));
+			Opponent opponent = r.s.opponentTeam.GetPositions()[0].GetComponent<Opponent>();
+			Assert.Equal(2, r.Field<int>(opponent, "state"));
+		}
+	}
+}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -10,6 +11,7 @@ using Xunit;
 // One run of the game: the scene that play builds, driven by mouse input and frames.
 public class Run : IDisposable {
 	public Scene s;
+	public Action<string> Trace;
 	public string dir;
 	StringWriter output = new StringWriter();
 	TextWriter console = Console.Out;
@@ -92,6 +94,66 @@ public class Run : IDisposable {
 			if (best < 0 || Vector3.Distance(Players[i].position, to) < Vector3.Distance(Players[best].position, to)) best = i;
 		}
 		return best;
+	}
+
+	// Nothing of another team or side within reach of the line from the ball to p.
+	public bool Clear(Vector3 p) { return Clear(Ball, p); }
+
+	public bool Clear(Vector3 from, Vector3 p) {
+		foreach (Collider c in (Collider[])UnityEngine.Object.FindObjectsOfType(typeof(Collider))) {
+			int layer = c.gameObject.layer;
+			if (layer != 9 && layer != 10 && layer != 16 || Vector3.Distance(c.transform.position, from) < 0.1f || Vector3.Distance(c.transform.position, p) < 0.1f) continue;
+			Vector3 d = p - from, q = c.transform.position - from;
+			float t = Mathf.Clamp(Vector3.Dot(q, d) / d.sqrMagnitude, 0, 1);
+			if (Vector3.Distance(from + d * t, c.transform.position) < 0.13f) return false;
+		}
+		return true;
+	}
+
+	// Plays until the ball hits the referee: passes to free teammates until the referee stands
+	// too far off to dodge, then shoots where it will be.
+	public void ScoreOnReferee() {
+		int before = PlayerScore, held = 0, passes = 0;
+		for (int frame = 0; frame < 20000 && PlayerScore == before; frame++) {
+			if (State != 1 || !s.ball.IsShootable()) { held = 0; Wait(1); continue; }
+			// no way through in this layout: give the round up for a new one
+			if (passes > 12) { passes = 0; ShootAway(); continue; }
+			Transform referee = s.referee.transform;
+			Vector3 r0 = referee.position;
+			Wait(1);
+			Vector3 p = referee.position + (referee.position - r0) * 6;
+			// released on the frame that the referee decides its way, before it sees the shot
+			if (Field<float>(s.referee, "distanceToBall") >= 1.5f && (Time.frameCount + 7) % 10 == 0 && Clear(p)) {
+				Vector3 b0 = Ball;
+				Shoot(p);
+				if (Trace != null) { Wait(20); Trace($"shot from {b0} at {p} ref was {r0} now ball {Ball} ref {referee.position} score {PlayerScore}:{OpponentScore}"); }
+			} else if (++held > 45) {
+				List<Transform> free = new List<Transform>();
+				foreach (Transform t in Players) {
+					if (Vector3.Distance(t.position, Ball) > 0.2f && Clear(t.position)) free.Add(t);
+				}
+				// first those with a free line to the referee, then the farthest from it
+				free.Sort((x, y) => Rank(y).CompareTo(Rank(x)));
+				if (Trace != null) Trace($"frame {Time.frameCount} ball {Ball} free {free.Count} refdist {Field<float>(s.referee, "distanceToBall")} ref {referee.position}");
+				if (free.Count > 0) Shoot(free[passes++ % Mathf.Min(3, free.Count)].position);
+				held = 0;
+			}
+		}
+	}
+
+	float Rank(Transform t) {
+		Vector3 r = s.referee.transform.position;
+		return Vector3.Distance(t.position, r) + (Clear(t.position, r) ? 10 : 0);
+	}
+
+	// Shoots where nothing stands, so the flight limit ends the round.
+	public void ShootAway() {
+		while (State != 1 || !s.ball.IsShootable()) Wait(1);
+		for (int a = 0; a < 36; a++) {
+			Vector3 p = Ball + Quaternion.Euler(0, a * 10, 0) * Vector3.forward * 3;
+			if (Clear(p)) { Shoot(p); break; }
+		}
+		Wait(60);
 	}
 
 	public void Dispose() {
