@@ -403,7 +403,7 @@ public class Scene {
 		// Tokens
 		tokens.game = game;
 		GameObject tokenPrefab = Obj("Token", prefabs, Vector3.zero, 18);
-		Trigger(tokenPrefab, 0.03f);
+		Trigger(tokenPrefab, 0.06f);
 		Rend(tokenPrefab, null);
 		tokens.tokenPrefab = tokenPrefab;
 		GameObject tokenHexagon = Obj("TokenHexagon", prefabs, Vector3.zero);

@@ -146,6 +146,22 @@ public class Run : IDisposable {
 		return Vector3.Distance(t.position, r) + (Clear(t.position, r) ? 10 : 0);
 	}
 
+	// Waits for a power-up of this name, the ball held, and shoots at it.
+	public PowerUp PickUp(string name) {
+		for (int frame = 0; frame < 20000; frame++) {
+			PowerUpManager m = s.powerUpManager;
+			PowerUp p = m.powerUp[Field<int>(m, "currentPowerUp")];
+			if (m.powerUpVisible && p.name == name && State == 1 && s.ball.IsShootable() && Clear(p.transform.position)) {
+				Shoot(p.transform.position);
+				Wait(3);
+				if (Field<int>(m, "state") == 1) return p;
+			}
+			if (State == 1 && s.ball.IsShootable() && !Field<bool>(m, "running")) ShootAway();
+			Wait(1);
+		}
+		return null;
+	}
+
 	// Shoots where nothing stands, so the flight limit ends the round.
 	public void ShootAway() {
 		while (State != 1 || !s.ball.IsShootable()) Wait(1);

@@ -1,0 +1,29 @@
+using UnityEngine;
+using Xunit;
+
+public class PowerUpTests {
+	[Fact]
+	public void APowerUpTouchedByTheBallRunsUntilItsTimeEnds() {
+		using (Run r = new Run(prefs: Run.Level(2))) {
+			r.Wait(30);
+			r.BeginAndPass(r.Closest(Vector3.zero, t => t.position != Vector3.zero));
+			Ice ice = (Ice)r.PickUp("ICE");
+			Assert.NotNull(ice);
+			Assert.True(r.s.powerUpManager.powerUpText.enabled);
+			Assert.Equal("ICE", r.s.powerUpManager.powerUpText.text);
+			Assert.True(ice.iceField.renderer.enabled);
+			Assert.True(r.Field<bool>(r.s.referee, "ice"));
+			r.Wait(31);
+			Assert.False(r.s.powerUpManager.powerUpText.enabled);
+			r.Wait(90);
+			Assert.False(ice.iceField.renderer.enabled);
+			Assert.False(r.Field<bool>(r.s.referee, "ice"));
+
+			ice = (Ice)r.PickUp("ICE");
+			Assert.True(ice.iceField.renderer.enabled);
+			r.ShootAway();
+			r.Wait(30);
+			Assert.False(ice.iceField.renderer.enabled);
+		}
+	}
+}
