@@ -104,7 +104,7 @@ public class Scene {
 		cameraObject.tag = "MainCamera";
 		cameraObject.transform.eulerAngles = new Vector3(70, 0, 0);
 		Camera camera = s.camera = cameraObject.AddComponent<Camera>();
-		camera.fieldOfView = 50;
+		camera.fieldOfView = 38;
 		Game game = s.game = cameraObject.AddComponent<Game>();
 		Transform cam = cameraObject.transform;
 

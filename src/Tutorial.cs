@@ -237,6 +237,7 @@ public class Tutorial : MonoBehaviour {
 	{
 		tutorialText.enabled = false;
 		infoTexture.enabled = false;
+		if (tutorialActive)
 		for (int i=0; i<11; i++)
 		{
 			tutorialArrows[i].position = new Vector3(150,150,0);

@@ -4,7 +4,7 @@ using Xunit;
 public class PowerUpTests {
 	[Fact]
 	public void APowerUpTouchedByTheBallRunsUntilItsTimeEnds() {
-		using (Run r = new Run(prefs: Run.Level(2))) {
+		using (Run r = new Run(prefs: Run.Level(0, 2))) {
 			r.Wait(30);
 			r.BeginAndPass(r.Closest(Vector3.zero, t => t.position != Vector3.zero));
 			Ice ice = (Ice)r.PickUp("ICE");

@@ -28,8 +28,8 @@ public class Run : IDisposable {
 	}
 
 	// A saved game at this level, with this level the best reached.
-	public static string Level(int level) {
-		return "dataInit=1 dataMusicOn=1 dataSFXOn=1 dataMaxLevel=" + level + " dataSelectedLevel=" + level + " dataLevelTime=0 dataTutorialStep=4";
+	public static string Level(int level, int best = -1) {
+		return "dataInit=1 dataMusicOn=1 dataSFXOn=1 dataMaxLevel=" + (best < 0 ? level : best) + " dataSelectedLevel=" + level + " dataLevelTime=0 dataTutorialStep=4";
 	}
 
 	public string Out { get { return output.ToString(); } }
@@ -41,6 +41,23 @@ public class Run : IDisposable {
 	public void Up(float x, float y) { Host.Mouse(x, y, false); Host.Frame(); }
 	public void Tap(float x, float y) { Down(x, y); Up(x, y); }
 	public void Tap(GUITexture b) { Rect r = b.GetScreenRect(); Tap(r.x + r.width / 2, r.y + r.height / 2); }
+
+	public void SetField(object o, string name, object value) {
+		o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
+	}
+
+	// Plays the last point of a match at match point.
+	public void WinMatch(bool tap = true) {
+		Wait(30);
+		Begin();
+		Up(480, 100);
+		SetField(s.game, "playerScore", 4);
+		ScoreOnReferee();
+		Wait(60);
+		if (!tap) return;
+		Tap(s.gui.scorePaneContinue);
+		Wait(60);
+	}
 
 	public Vector3 OnScreen(Vector3 world) {
 		Vector3 v = Camera.main.WorldToViewportPoint(world);
@@ -127,7 +144,7 @@ public class Run : IDisposable {
 				Vector3 b0 = Ball;
 				Shoot(p);
 				if (Trace != null) { Wait(20); Trace($"shot from {b0} at {p} ref was {r0} now ball {Ball} ref {referee.position} score {PlayerScore}:{OpponentScore}"); }
-			} else if (++held > 45) {
+			} else if (++held > 15) {
 				List<Transform> free = new List<Transform>();
 				foreach (Transform t in Players) {
 					if (Vector3.Distance(t.position, Ball) > 0.2f && Clear(t.position)) free.Add(t);
@@ -156,15 +173,22 @@ public class Run : IDisposable {
 				Wait(3);
 				if (Field<int>(m, "state") == 1) return p;
 			}
-			if (State == 1 && s.ball.IsShootable() && !Field<bool>(m, "running")) ShootAway();
+			if (State == 1 && s.ball.IsShootable() && !Field<bool>(m, "running")) Pass();
 			Wait(1);
 		}
 		return null;
 	}
 
+	// Passes to the nearest teammate with a free way.
+	public void Pass() {
+		int to = Closest(Ball, t => Vector3.Distance(t.position, Ball) > 0.2f && Clear(t.position));
+		Shoot(Players[to].position);
+		Wait(20);
+	}
+
 	// Shoots where nothing stands, so the flight limit ends the round.
 	public void ShootAway() {
-		while (State != 1 || !s.ball.IsShootable()) Wait(1);
+		for (int i = 0; i < 300 && (State != 1 || !s.ball.IsShootable()); i++) Wait(1);
 		for (int a = 0; a < 36; a++) {
 			Vector3 p = Ball + Quaternion.Euler(0, a * 10, 0) * Vector3.forward * 3;
 			if (Clear(p)) { Shoot(p); break; }

@@ -34,14 +34,7 @@ public class ScoreTests {
 	[Fact]
 	public void FirstToFiveFinishesTheMatch() {
 		using (Run r = new Run()) {
-			r.Wait(30);
-			r.Begin();
-			r.Up(480, 100);
-			for (int i = 0; i < 5; i++) {
-				r.ScoreOnReferee();
-				r.Wait(40);
-			}
-			r.Wait(30);
+			r.WinMatch(false);
 			Assert.Equal(3, r.State);
 			Assert.Equal("PLAYER WINS", r.s.gui.matchScoreTextTitle.text);
 			Assert.Contains("Take snapshot", r.Out);
