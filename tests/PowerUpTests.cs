@@ -27,3 +27,19 @@ public class PowerUpTests {
 		}
 	}
 }
+
+public class AcidTests {
+	[Fact]
+	public void AcidSlowsTimeWithATrailUntilItEnds() {
+		using (Run r = new Run(prefs: Run.Level(0, 8))) {
+			r.Wait(30);
+			r.BeginAndPass(r.Closest(Vector3.zero, t => t.position != Vector3.zero));
+			Assert.NotNull(r.PickUp("ACID"));
+			Assert.True(r.s.ball.trailRenderer.enabled);
+			Assert.Equal(0.2f, Time.timeScale);
+			r.Wait(240);
+			Assert.Equal(1, Time.timeScale);
+			Assert.False(r.s.ball.trailRenderer.enabled);
+		}
+	}
+}
