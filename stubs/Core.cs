@@ -40,8 +40,6 @@ namespace UnityEngine {
 			return clone;
 		}
 
-		public static void Destroy(Object o) { DestroyImmediate(o); }
-
 		public static void DestroyImmediate(Object o) {
 			if (!o) return;
 			o.destroyed = true;

@@ -54,7 +54,7 @@ namespace UnityEngine {
 		public float x, y, z, w;
 		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-		public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
+		internal static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
 		public static Quaternion AngleAxis(float angle, Vector3 axis) {
 			axis = axis.normalized;
@@ -68,7 +68,7 @@ namespace UnityEngine {
 		}
 		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
 
-		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+		internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
 		public Vector3 eulerAngles {
 			get {
@@ -137,7 +137,6 @@ namespace UnityEngine {
 	public struct Color {
 		public float r, g, b, a;
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) : this(r, g, b, 1) { }
 
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
 		public static Color black { get { return new Color(0, 0, 0, 1); } }
@@ -158,13 +157,13 @@ namespace UnityEngine {
 	public struct Rect {
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-		public bool Contains(Vector3 p) { return p.x >= x && p.x < x + width && p.y >= y && p.y < y + height; }
+		internal bool Contains(Vector3 p) { return p.x >= x && p.x < x + width && p.y >= y && p.y < y + height; }
 	}
 
 	public struct Ray {
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float d) { return origin + direction * d; }
+		internal Vector3 GetPoint(float d) { return origin + direction * d; }
 	}
 
 	public struct LayerMask {

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { Impulse = 1 }
 	public enum RigidbodyConstraints { None = 0, FreezeRotation = 112 }
 
 	public class Collider : Component {
@@ -106,11 +106,7 @@ namespace UnityEngine {
 
 		public void MovePosition(Vector3 p) { moveTo = p; }
 
-		public void AddForce(Vector3 force, ForceMode mode) {
-			if (mode == ForceMode.Impulse) velocity += force / mass;
-			else if (mode == ForceMode.VelocityChange) velocity += force;
-			else velocity += force / (mode == ForceMode.Force ? mass : 1) * Time.fixedDeltaTime;
-		}
+		public void AddForce(Vector3 force, ForceMode mode) { velocity += force / mass; }
 	}
 
 	public class SpringJoint : Component { }

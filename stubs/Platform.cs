@@ -6,11 +6,11 @@ using System.IO;
 
 namespace UnityEngine {
 	public enum RuntimePlatform {
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsWebPlayer = 5, WindowsEditor = 7,
+		OSXEditor = 0, WindowsWebPlayer = 5, WindowsEditor = 7,
 		IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, FlashPlayer = 15
 	}
 
-	public enum KeyCode { None = 0, Space = 32, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Escape = 27 }
+	public enum KeyCode { None = 0, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z }
 
 	public static class Application {
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;

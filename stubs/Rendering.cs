@@ -6,8 +6,8 @@ using System.IO;
 using System.IO.Compression;
 
 namespace UnityEngine {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum RenderTextureFormat { ARGB32 = 0, RGB565 = 4 }
+	public enum CameraClearFlags { Skybox = 1, Nothing = 4 }
+	public enum RenderTextureFormat { RGB565 = 4 }
 
 	public class Shader : Object { }
 
@@ -24,9 +24,8 @@ namespace UnityEngine {
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public void SetColor(string key, Color c) { values[key] = c; }
-		public Color GetColor(string key) { object v; return values.TryGetValue(key, out v) ? (Color)v : Color.white; }
+		internal Color GetColor(string key) { object v; return values.TryGetValue(key, out v) ? (Color)v : Color.white; }
 		public void SetTexture(string key, Texture t) { values[key] = t; }
-		public Texture GetTexture(string key) { object v; return values.TryGetValue(key, out v) ? v as Texture : null; }
 		public void SetFloat(string key, float f) { values[key] = f; }
 		public void SetTextureOffset(string key, Vector2 offset) { values[key + "_Offset"] = offset; }
 	}

@@ -27,8 +27,6 @@ namespace UnityEngine {
 			set { localPosition = parentT != null ? parentT.InverseTransformPoint(value) : value; }
 		}
 
-		public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
-
 		public Quaternion rotation {
 			get { return parentT != null ? parentT.rotation * localRot : localRot; }
 			set { localRot = parentT != null ? Quaternion.Inverse(parentT.rotation) * value : value; }
@@ -44,7 +42,7 @@ namespace UnityEngine {
 			set { localRot = Quaternion.Euler(value); }
 		}
 
-		public Vector3 lossyScale { get { return parentT != null ? Vector3.Scale(parentT.lossyScale, localScale) : localScale; } }
+		internal Vector3 lossyScale { get { return parentT != null ? Vector3.Scale(parentT.lossyScale, localScale) : localScale; } }
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
