@@ -151,7 +151,6 @@ public class Scene {
 		sound.animationMaterials = Many(6, i => Mat("animation" + i));
 		sound.musicLoops = new AudioClip[0];
 		sound.musicLoopSpeeds = new int[] { 120, 128 };
-		sound.ball = ball;
 		sound.tokens = tokens;
 		sound.opponentMean = Clips("opponent-mean-", 2);
 		sound.playerHit = Clips("player-hit-", 2);
@@ -255,7 +254,6 @@ public class Scene {
 		Material matchInfoMaterial = Mat("match-info");
 		Transform matchInfo = Obj("MatchInfo", null, new Vector3(0, 100, 0)).transform;
 		Rend(matchInfo.gameObject, matchInfoMaterial);
-		gui.snapShot = null;
 		gui.refereeIndicator = Button("RefereeIndicator", null, 2, 0, 0.04f, 0.06f).transform;
 		gui.positionIndicator = Many(11, i => Button("PositionIndicator" + i, null, 2, 0, 0.03f, 0.045f).transform);
 		gui.talnotia = Text("Talnotia", null, 0.5f, 0.3f, "DRAG TO START", 24);
@@ -352,7 +350,6 @@ public class Scene {
 		game.matchInfoTransform = matchInfo;
 		game.refereeTransform = refereeObject.transform;
 		game.crosshairTransform = Piece("Crosshair", null, new Vector3(1000, 1000, 1000));
-		game.scorePaneContinue = Tex("score-pane-continue");
 		game.startDragTransform = Piece("StartDrag", null, Vector3.zero);
 
 		// Snapshot and transition cameras
@@ -401,7 +398,6 @@ public class Scene {
 		ball.opponentTeam = team;
 
 		// Tokens
-		tokens.game = game;
 		GameObject tokenPrefab = Obj("Token", prefabs, Vector3.zero, 18);
 		Trigger(tokenPrefab, 0.06f);
 		Rend(tokenPrefab, null);
@@ -487,7 +483,6 @@ public class Scene {
 		tutorial.infoTexture = Button("TutorialInfo", null, 0.5f, 0.75f, 0.1f, 0.1f);
 		tutorial.tutorialCross = Piece("TutorialCross", null, new Vector3(190, 0, 0));
 		tutorial.game = game;
-		tutorial.ball = ball;
 		tutorial.opponentTeam = team;
 		tutorial.referee = referee;
 		tutorial.powerUpManager = pum;

@@ -28,10 +28,7 @@ namespace UnityEngine {
 		public override string ToString() { return name; }
 		internal object CloneMembers() { return MemberwiseClone(); }
 
-		public static Object Instantiate(Object original) {
-			GameObject go = original as GameObject ?? ((Component)original).gameObject;
-			return World.Clone(go);
-		}
+		public static Object Instantiate(Object original) { return World.Clone((GameObject)original); }
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
 			GameObject clone = (GameObject)Instantiate(original);
