@@ -21,7 +21,7 @@ public class JobTests {
 	}
 }
 
-public class JobTests2 {
+public class MatchTests {
 	[Fact]
 	public void DragBeginsAMatchAndAShortDragDoesNot() {
 		using (Run r = new Run()) {
