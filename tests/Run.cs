@@ -11,7 +11,6 @@ using Xunit;
 // One run of the game: the scene that play builds, driven by mouse input and frames.
 public class Run : IDisposable {
 	public Scene s;
-	public Action<string> Trace;
 	public string dir;
 	StringWriter output = new StringWriter();
 	TextWriter console = Console.Out;
@@ -113,7 +112,7 @@ public class Run : IDisposable {
 		return best;
 	}
 
-	// Nothing of another team or side within reach of the line from the ball to p.
+	// No player, opponent or tree within reach of the line from the ball to p.
 	public bool Clear(Vector3 p) { return Clear(Ball, p); }
 
 	public bool Clear(Vector3 from, Vector3 p) {
@@ -141,9 +140,7 @@ public class Run : IDisposable {
 			Vector3 p = referee.position + (referee.position - r0) * 6;
 			// released on the frame that the referee decides its way, before it sees the shot
 			if (Field<float>(s.referee, "distanceToBall") >= 1.5f && (Time.frameCount + 7) % 10 == 0 && Clear(p)) {
-				Vector3 b0 = Ball;
 				Shoot(p);
-				if (Trace != null) { Wait(20); Trace($"shot from {b0} at {p} ref was {r0} now ball {Ball} ref {referee.position} score {PlayerScore}:{OpponentScore}"); }
 			} else if (++held > 15) {
 				List<Transform> free = new List<Transform>();
 				foreach (Transform t in Players) {
@@ -151,7 +148,6 @@ public class Run : IDisposable {
 				}
 				// first those with a free line to the referee, then the farthest from it
 				free.Sort((x, y) => Rank(y).CompareTo(Rank(x)));
-				if (Trace != null) Trace($"frame {Time.frameCount} ball {Ball} free {free.Count} refdist {Field<float>(s.referee, "distanceToBall")} ref {referee.position}");
 				if (free.Count > 0) Shoot(free[passes++ % Mathf.Min(3, free.Count)].position);
 				held = 0;
 			}
