@@ -37,16 +37,9 @@ namespace UnityEngine {
 			return clone;
 		}
 
+		// The scripts destroy only render textures.
 		public static void DestroyImmediate(Object o) {
-			if (!o) return;
-			o.destroyed = true;
-			GameObject go = o as GameObject;
-			if (go != null) {
-				foreach (Component c in go.components) c.destroyed = true;
-				foreach (Transform t in go.transform.children.ToArray()) DestroyImmediate(t.gameObject);
-				go.transform.parent = null;
-				World.objects.Remove(go);
-			}
+			if (o) o.destroyed = true;
 		}
 
 		public static Object[] FindObjectsOfType(Type type) {
