@@ -80,7 +80,7 @@ public class Ball : MonoBehaviour {
 		
 		if(isWormhole) {
 			
-			transform.localScale = new Vector3(1 + Time.time * 2 - shotTime, 1, 1);
+			transform.localScale = new Vector3(1 + (Time.time - shotTime) * 2, 1, 1);
 			// Each frame this moves 5 * deltaTime of the remaining gap, about 8% at 60 fps, so it
 			// eases toward the target.
 			rigidbody.MovePosition((1 - Time.deltaTime * 5) * rigidbody.position + Time.deltaTime * 5 * wormholePosition);

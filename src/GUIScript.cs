@@ -652,7 +652,7 @@ public class GUIScript : MonoBehaviour {
 		dialogAbortButtonText.text="RATE";
 		dialogOKButtonText.text="DISMISS";
 		dialogOKButton.enabled=true;
-		dialogAbortButtonText.enabled=true;
+		dialogOKButtonText.enabled=true;
 		dialogObject.SetActive(true);
 		state=RATE_PROMPT;
 		animationMoveSpeed=0.5f;

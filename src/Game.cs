@@ -189,7 +189,7 @@ public class Game : MonoBehaviour {
 			GameObject newPlayer = GameObject.Instantiate(playerPrefab,Vector3.zero,Quaternion.Euler(new Vector3(270.0f, 337.3439f, 0))) as GameObject;
 			playerTransform[i] = newPlayer.transform;
 			playerTransform[i].parent = playerParent;
-			newPlayer.renderer.GetComponent<MeshFilter>().mesh = playerSkinTypes[Random.Range(0,playerSkinTypes.Length - 1)];
+			newPlayer.renderer.GetComponent<MeshFilter>().mesh = playerSkinTypes[Random.Range(0,playerSkinTypes.Length)];
 			newPlayer.name = string.Empty + i;
 		}
 		
@@ -278,6 +278,7 @@ public class Game : MonoBehaviour {
 					guiScript.MoveTitle();
 					levelTime = Settings.GetLevelTime();
 					startTime = Time.time;
+					stopTime = startTime;
 					soundAndAnimation.StopSFXSource();
 					hexagonPlayerRenderer.enabled = true;
 					hexagonRefereeRenderer.enabled = true;
@@ -395,10 +396,9 @@ public class Game : MonoBehaviour {
 				}
 				else if(dragShot) {
 
-					// The first shot of a round starts the round; stopTime is set just before so
-					// StartRound adds the idle time before the shot to the level time.
+					// The first shot of a round starts the round; StartRound adds the idle time
+					// since stopTime, set when the match or round began, to the level time.
 					if(!matchStarted) {
-						stopTime = Time.time;
 						StartRound();
 					}
 					soundAndAnimation.PlayBallHit();

@@ -153,7 +153,7 @@ public class Opponent : MonoBehaviour {
 	}
 	
 	public void ToggleIce(bool b) {
-		if(b && state != INACTIVE) {
+		if(b && state != INACTIVE && state != BOMBED) {
 			agility = 0.0f;
 			speed = 0.0f;
 			
@@ -168,7 +168,7 @@ public class Opponent : MonoBehaviour {
 			
 			state = ICE;
 		}
-		else if(state != INACTIVE) {
+		else if(state != INACTIVE && state != BOMBED) {
 			agility = STANDARD_AGILITY;
 			speed = STANDARD_SPEED;
 			if(state != INACTIVE)

@@ -210,9 +210,9 @@ public class Referee : MonoBehaviour {
 	public void ToggleIce (bool b) {
 		ice = b;
 		if (b) {
-			agility = STANDARD_AGILITY;
-		} else {
 			agility = 1;
+		} else {
+			agility = STANDARD_AGILITY;
 		}
 	}
 	
@@ -266,7 +266,7 @@ public class Referee : MonoBehaviour {
 			
 			playerMedian = game.GetPlayerMedian();
 			playerExtents = game.GetPlayerExtents();				
-			transform.position = new Vector3 (Mathf.Sin(tt) * playerSpawnDistance,transform.position.y,Mathf.Cos(tt) * playerSpawnDistance)-playerMedian;
+			transform.position = new Vector3 (Mathf.Sin(tt) * playerSpawnDistance,transform.position.y,Mathf.Cos(tt) * playerSpawnDistance)+playerMedian;
 		}
 		
 		state = START;

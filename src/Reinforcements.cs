@@ -26,6 +26,7 @@ public class Reinforcements : PowerUp {
 			soldierTransform[i].renderer.enabled = false;
 		}
 		ball.RemoveSoliders();
+		CancelInvoke("StartBlink");
 	}
 	
 	void StartBlink () {
@@ -40,7 +41,7 @@ public class Reinforcements : PowerUp {
 			// Spreads the soldiers evenly on an ellipse at 70% of the team extents; with 4
 			// soldiers they sit at 0, 90, 180 and 270 degrees.
 			float tt = Mathf.PI*2*i/soldierTransform.Length;
-			soldierTransform[i].position = new Vector3(Mathf.Sin(tt) * playerExtents.x,0,Mathf.Cos(tt) * playerExtents.z);
+			soldierTransform[i].position = playerMedian + new Vector3(Mathf.Sin(tt) * playerExtents.x,0,Mathf.Cos(tt) * playerExtents.z);
 			powerUpManager.MakePoof(soldierTransform[i].position);
 			soldierTransform[i].renderer.enabled = true;
 		}

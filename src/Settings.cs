@@ -35,6 +35,7 @@ public static class Settings {
 			dataLevelTime = 1; //60 seconds
 			dataCountSnapshots = 1;
 			dataTutorialStep = 0;
+			dataHighscore = new int[4];
 			// -65536 is 0xFFFF0000, which unpacks through GetColor to opaque red.
 			dataColor = -65536;
 			Debug.Log ("Initializing save game.");

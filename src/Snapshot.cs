@@ -37,6 +37,7 @@ public class Snapshot : MonoBehaviour {
 		Debug.Log("Start saving.");
 		// ReadPixels reads from the active RenderTexture, so it must be set first.
 		RenderTexture.active = renderTexture;
+		DestroyImmediate(snapShot);
 		snapShot = new Texture2D(renderTexture.width,renderTexture.height);		
 		snapShot.ReadPixels(new Rect(0,0,renderTexture.width,renderTexture.height),0,0,false);
 		snapShot.Apply();

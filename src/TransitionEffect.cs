@@ -21,4 +21,8 @@ public class TransitionEffect : MonoBehaviour {
 		 
 		Graphics.Blit(savedFrame, destination);
     }
+
+	void OnDestroy () {
+		DestroyImmediate(savedFrame);
+	}
 }

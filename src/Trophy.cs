@@ -9,6 +9,7 @@ public class Trophy : PowerUp {
 		powerUpManager.MakePoof(trophyTransform.position);
 		opponentTeam.ToggleTrophy(false,ballRigidbody.position);
 		trophyTransform.position = new Vector3(300,0,0);
+		particleSystem.Stop();
 		trophyTransform.renderer.enabled = false;
 
 	}

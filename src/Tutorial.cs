@@ -157,7 +157,7 @@ public class Tutorial : MonoBehaviour {
 		Invoke("StartTutorial", 0.5f);
 		// True only while an unfinished step remains; the tutorial itself starts 0.5 seconds
 		// later.
-		if (tutorialActive && tutorialStep<4)
+		if (tutorialActive && Settings.GetTutorial()<4)
 		{
 			return true;
 		}

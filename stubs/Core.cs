@@ -37,7 +37,7 @@ namespace UnityEngine {
 			return clone;
 		}
 
-		// The scripts destroy only render textures.
+		// The scripts destroy only textures.
 		public static void DestroyImmediate(Object o) {
 			if (o) o.destroyed = true;
 		}

@@ -50,7 +50,9 @@ public class MatchTests {
 			r.Wait(30);
 			int target = r.Closest(new Vector3(0.5f, 0, 0), t => t.position != Vector3.zero);
 			r.BeginAndPass(target);
-			r.Wait(20);
+			// the tutorial was done in an earlier session: the "get him" marker shows
+			Assert.True(r.s.gui.gethimTransform.renderer.enabled);
+			r.Wait(60);
 			Assert.Contains("sound ball-hit", r.Out);
 			Assert.Contains("sound ball-arrive", r.Out);
 			Assert.True(Vector3.Distance(r.Ball, r.Players[target].position) < 0.1f);

@@ -190,6 +190,10 @@ public class PlayRules {
 			Assert.Equal(1, r.Field<int>(referee, "state"));
 			Vector3 v = r.Field<Vector3>(referee, "velocity");
 			Assert.True(v.x < 0 && System.Math.Abs(v.z) < System.Math.Abs(v.x));
+			// with no place given it stands 0.9 from the team
+			referee.Reset(Vector3.zero);
+			Vector3 d = referee.transform.position - r.s.game.GetPlayerMedian();
+			Assert.Equal(0.9f, new Vector3(d.x, 0, d.z).magnitude, 3);
 		}
 	}
 
@@ -254,6 +258,7 @@ public class PlayRules {
 			Assert.Equal(4, r.Field<int>(o, "state"));
 			o.ToggleStop(false);
 			o.Bomb();
+			o.ToggleIce(true);
 			o.GetBall();
 			o.SetPosition(Vector3.one);
 			Assert.Equal(5, r.Field<int>(o, "state"));

@@ -25,6 +25,8 @@ public class TimeModeTests {
 			}
 			r.Shoot(players[mate].position);
 			r.Wait(20);
+			// the wait between the rounds is given back
+			Assert.True(r.Field<float>(r.s.game, "levelTime") > 30.5f);
 			Assert.Equal("0010", r.s.gui.tokenText.text);
 			Assert.Contains("sound bing", r.Out);
 			while (r.State != 3) {
