@@ -44,7 +44,7 @@ public class Ball : MonoBehaviour {
 	
 	float			spin = 0;
 	
-	int 			state = 0;
+	int 			state = FREE;
 	
 	float 			shotTime = 0;
 	
@@ -398,8 +398,7 @@ public class Ball : MonoBehaviour {
 			
 			catapultShot = true;
 			
-			// Sets the state to FREE, so the flight limit applies.
-			state = 0;
+			state = FREE;
 			
 			return true;
 		} else {

@@ -430,7 +430,7 @@ public class GUIScript : MonoBehaviour {
 		// The clock and token/highscore display are turned on only when level equals 10. Other
 		// levels take their opponent colour from opponentColors[level], so level must index that
 		// array.
-		if (level==RATE_PROMPT){
+		if (level==10){
 			timeTextMinutes.enabled=true;
 			timeTextSeconds.enabled=true;
 			timeBackground.enabled=true;

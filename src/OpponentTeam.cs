@@ -58,9 +58,9 @@ public class OpponentTeam : MonoBehaviour {
 	void Start() {
 		// Always builds MAX_OPPONENTS opponents; the level only chooses how many of them take
 		// part.
-		opponentTransform = new Transform[8];
-		opponent = new Opponent[8];
-		for(int o = 0; o < 8; o++) {
+		opponentTransform = new Transform[MAX_OPPONENTS];
+		opponent = new Opponent[MAX_OPPONENTS];
+		for(int o = 0; o < MAX_OPPONENTS; o++) {
 			GameObject newOpponent = Instantiate(opponentPrefab, new Vector3(110.0f, 0, 0), Quaternion.Euler(new Vector3(270,337.3439f,0))) as GameObject;
 			opponentTransform[o] = newOpponent.transform;
 			opponentTransform[o].parent = transform;

@@ -162,7 +162,7 @@ public class Referee : MonoBehaviour {
 		// Returns false when the shot points more than 20 degrees away from the referee; otherwise
 		// returns true, dodging only if within 1.5 units and not iced.
 		float a = Vector3.Angle(dir, transform.position - ballRigidbody.position);
-		if (distanceToBall < 1.5f && a < STANDARD_AGILITY && !ice) {
+		if (distanceToBall < 1.5f && a < 20 && !ice) {
 			Vector3 pv = Vector3.Cross (dir, transform.position - ballRigidbody.position);
 
 			float d = Vector3.Dot (pv,Vector3.up);						
@@ -175,7 +175,7 @@ public class Referee : MonoBehaviour {
 			state = DODGING;
 			return true;
 			
-		} else if (a > STANDARD_AGILITY) {
+		} else if (a > 20) {
 			return false;
 		}
 		
