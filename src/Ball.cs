@@ -223,10 +223,10 @@ public class Ball : MonoBehaviour {
 					// without ending the round.
 					rigidbody.velocity *= -0.5f;
 						
-					Vector3 dirToBeaconV3 = transform.position - other.transform.position;
-					dirToBeaconV3.Normalize();
+					Vector3 awayFromOpponent = transform.position - other.transform.position;
+					awayFromOpponent.Normalize();
 						
-					rigidbody.AddForce(dirToBeaconV3, ForceMode.Impulse);
+					rigidbody.AddForce(awayFromOpponent, ForceMode.Impulse);
 						
 					game.Score(1);
 					state = ROUND_FINISHED;
@@ -406,7 +406,7 @@ public class Ball : MonoBehaviour {
 		}
 	}
 	
-	public void RemoveSoliders() {
+	public void RemoveSoldiers() {
 		
 		if(activeIsSoldier && state == PLAYER) {
 			

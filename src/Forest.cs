@@ -44,11 +44,11 @@ public class Forest : PowerUp
 	public override void StartEffect()
 	{
 		opponentTeam.ToggleTree(true);
-		Transform[] transform = opponentTeam.GetPositions();
+		Transform[] positions = opponentTeam.GetPositions();
 		// treeTransform must have at least as many entries as the returned positions.
-		for (int i = 0; i < transform.Length; i++)
+		for (int i = 0; i < positions.Length; i++)
 		{
-			treeTransform[i].position = transform[i].position;
+			treeTransform[i].position = positions[i].position;
 		}
 		powerUpManager.ShowMagicRenderer();
 		powerUpManager.BallToClosest();

@@ -109,8 +109,8 @@ public class GUIScript : MonoBehaviour {
 	private float[] pointsTransformState=new float[POINTS_NUM];
 	private bool refereeArrowActive;
 	private int nextPointTransform;
-	private Vector3 optionsButtonOrignalScale;
-	private Vector3 appstoreButtonOrignalScale;
+	private Vector3 optionsButtonOriginalScale;
+	private Vector3 appstoreButtonOriginalScale;
 	private Vector3 googlePlayOriginalScale;
 	
 	public Transform titleTransformGooglePlay;
@@ -184,8 +184,8 @@ public class GUIScript : MonoBehaviour {
 		
 		// Keep the unpressed scales so the press feedback below always scales from the original
 		// and never shrinks step by step.
-		optionsButtonOrignalScale=titleTransformOptions.localScale;
-		appstoreButtonOrignalScale=titleTransformAppstore.localScale;
+		optionsButtonOriginalScale=titleTransformOptions.localScale;
+		appstoreButtonOriginalScale=titleTransformAppstore.localScale;
 		googlePlayOriginalScale=titleTransformGooglePlay.localScale;
 		
 		UpdateLoudspeakerIcon();
@@ -414,7 +414,7 @@ public class GUIScript : MonoBehaviour {
 		timeBackground.enabled=false;
 		
 		titleTransformGooglePlay.localScale=googlePlayOriginalScale;
-		titleTransformAppstore.localScale=appstoreButtonOrignalScale;
+		titleTransformAppstore.localScale=appstoreButtonOriginalScale;
 		if (Application.platform!=RuntimePlatform.IPhonePlayer && Application.platform!=RuntimePlatform.Android){
 			loudspeaker.enabled=true;
 			talnotia.enabled=true;
@@ -719,16 +719,16 @@ public class GUIScript : MonoBehaviour {
 		
 	public void OptionsButton(bool b){
 		if (b){
-			titleTransformOptions.localScale=optionsButtonOrignalScale*0.93f;
+			titleTransformOptions.localScale=optionsButtonOriginalScale*0.93f;
 		}else{
-			titleTransformOptions.localScale=optionsButtonOrignalScale;
+			titleTransformOptions.localScale=optionsButtonOriginalScale;
 		}
 	}
 	public void AppstoreButton(bool b){
 		if (b){
-			titleTransformAppstore.localScale=appstoreButtonOrignalScale*0.93f;
+			titleTransformAppstore.localScale=appstoreButtonOriginalScale*0.93f;
 		}else{
-			titleTransformAppstore.localScale=appstoreButtonOrignalScale;
+			titleTransformAppstore.localScale=appstoreButtonOriginalScale;
 		}
 	}
 	public void GoogleButton(bool b){

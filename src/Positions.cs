@@ -23,24 +23,24 @@ public static class Positions
 
 		Debug.Log("Using position set " + pos);
 		// Each mirror sign is chosen independently, so one stored row can give four layouts.
-		int isOpposite = 1;
-		int isOpposite2 = 1;
+		int xSign = 1;
+		int zSign = 1;
 
 		if (Random.value <= 0.5f)
 		{
-			isOpposite = -1;
+			xSign = -1;
 		}
 		if (Random.value <= 0.5f)
 		{
-			isOpposite2 = -1;
+			zSign = -1;
 		}
 		for (int i = 0; i < posArray.Length; i++)
 		{
 			// The stored z becomes the new x and the stored x the new z. For example, (-0.02,
 			// -0.16, -0.405) with no flips gives (-0.486, 0, -0.024).
-			float x = positions[pos, i].z*1.2f * isOpposite;
-			float y = positions[pos, i].x*1.2f * isOpposite2;
-			posArray[i] = new Vector3(x, 0, y);
+			float x = positions[pos, i].z*1.2f * xSign;
+			float z = positions[pos, i].x*1.2f * zSign;
+			posArray[i] = new Vector3(x, 0, z);
 		}
 		return posArray;
 	}
@@ -52,21 +52,21 @@ public static class Positions
 		
 		for (int i = 0; i < posArray.Length; i++)
 		{
-			// i / 2 is already integer division, so xPos is the pair number from 0 to 5 and the
+			// i / 2 is already integer division, so pair runs from 0 to 5 and the
 			// last point (i = 10) has no partner.
-			float xPos = Mathf.Floor(i / 2);
+			float pair = Mathf.Floor(i / 2);
 
 			// if odd, it's right, else left
-			float yPos = (i % 2 != 0) ? 0.34f : -0.34f;
+			float zPos = (i % 2 != 0) ? 0.34f : -0.34f;
 			// Each pair shifts 0.33 further in z. For example, i = 3 gives 0.34 + 0.33 - 0.565 =
 			// 0.105, and i = 0 gives -0.905.
-			yPos += (xPos*0.33f)-0.565f;
+			zPos += (pair*0.33f)-0.565f;
 
 			// Pairs are spaced 0.49 apart in x starting at -1.336, so i = 10 lands at 2.45 - 1.336
 			// = 1.114.
-			float x = (xPos * 0.49f) -1.336f;
+			float x = (pair * 0.49f) -1.336f;
 			
-			posArray[i] = new Vector3(x, 0, yPos);
+			posArray[i] = new Vector3(x, 0, zPos);
 			Debug.Log(posArray[i]);
 		}
 		return posArray;

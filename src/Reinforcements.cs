@@ -17,7 +17,7 @@ public class Reinforcements : PowerUp {
 			soldierTransform[i].position = new Vector3(300,0,0);
 			soldierTransform[i].renderer.enabled = false;
 		}
-		ball.RemoveSoliders();
+		ball.RemoveSoldiers();
 	}
 	
 	public override void Abort () {
@@ -25,7 +25,7 @@ public class Reinforcements : PowerUp {
 			soldierTransform[i].position = new Vector3(300,0,0);
 			soldierTransform[i].renderer.enabled = false;
 		}
-		ball.RemoveSoliders();
+		ball.RemoveSoldiers();
 		CancelInvoke("StartBlink");
 	}
 	

@@ -135,13 +135,11 @@ public static class Settings {
 	
 	public static Color GetColor() {
 		// dataColor is packed as ARGB bytes: alpha in bits 24-31, red 16-23, green 8-15, blue 0-7.
-		int a = (dataColor & 255);
-        int b = ((dataColor >> 8) & 255);
-        int c = ((dataColor >> 16) & 255);
-        int d = ((dataColor >> 24) & 255);
-		Color col = new Color((float) c / 255f, (float) b / 255f, (float) a / 255f, (float) d / 255f);
-	
-		return col;
+		int blue = (dataColor & 255);
+        int green = ((dataColor >> 8) & 255);
+        int red = ((dataColor >> 16) & 255);
+        int alpha = ((dataColor >> 24) & 255);
+		return new Color(red / 255f, green / 255f, blue / 255f, alpha / 255f);
 		
 	}
 	
@@ -173,7 +171,7 @@ public static class Settings {
 	/// <summary>
 	/// Returns the current count and increases the stored value, so each call gives a new number.
 	/// </summary>
-	public static int GetSnapshowCount () {
+	public static int GetSnapshotCount () {
 		dataCountSnapshots++;
 		PlayerPrefs.SetInt("dataCountSnapshots",dataCountSnapshots);
 		return dataCountSnapshots - 1;

@@ -13,11 +13,11 @@ public static class Sorter {
 				// Strict > leaves equal distances in order, so the sort is stable.
 				if (dist[i] > dist[(i+1)]) {
 					float temp = dist[i];
-					int tempp = index[i];
+					int tempIndex = index[i];
 					dist[i] = dist[(i+1)];
 					index[i] = index[(i+1)];
 					dist[(i+1)] = temp;
-					index[(i+1)] = tempp;
+					index[(i+1)] = tempIndex;
 					
 					swapped = true;				
 				}

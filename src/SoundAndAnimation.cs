@@ -223,9 +223,9 @@ public class SoundAndAnimation : MonoBehaviour {
 		musicSource.mute = true;
 	}
 
-	public void SwitchAnimationState(int a, int state)
+	public void SwitchAnimationState(int index, int state)
 	{
-		animationState[a] = state;
+		animationState[index] = state;
 	}
 	
 	public void Pause(bool p)
