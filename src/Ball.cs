@@ -290,8 +290,7 @@ public class Ball : MonoBehaviour {
 	}
 	
 	public bool IsShootable() {
-		bool isShootable = state == PLAYER;
-		return isShootable;
+		return state == PLAYER;
 	}
 	
 	public void MakeBomb(bool b, bool explode) {
@@ -424,7 +423,7 @@ public class Ball : MonoBehaviour {
 			rigidbody.angularVelocity = Vector3.zero;
 			rigidbody.position += Vector3.up * 0.5f;
 			
-			wormholePosition = warpPosition + Vector3.up * 0.5f;;
+			wormholePosition = warpPosition + Vector3.up * 0.5f;
 		
 			shotTime = Time.time;
 			rigidbody.useGravity = false;

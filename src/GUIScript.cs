@@ -712,9 +712,6 @@ public class GUIScript : MonoBehaviour {
 		dialogAbortButtonText.fontSize=(int)(dialogAbortButtonText.fontSize*scale);
 		
 		dialogText.fontSize=(int)(dialogText.fontSize*scale);
-		
-		float k=((float)Screen.width/(float)Screen.height)/1.5f-1;
-		Vector3 pos=new Vector3(k,0,0);
 	}
 		
 	public void OptionsButton(bool b){

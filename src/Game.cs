@@ -802,14 +802,12 @@ public class Game : MonoBehaviour {
 	/// is closer than player 0.
 	/// </summary>
 	public int GetClosestPlayerIndex( Vector3 v ) {
-		Transform tempTransform = playerTransform[0];
 		float closestDistance = Vector3.Distance(playerTransform[0].position,v);
 		int index = 0;
 		
 		for(int i=1; i<playerCount; i++) {
 			float dist = Vector3.Distance(playerTransform[i].position,v);
 			if( dist < closestDistance ) {
-				tempTransform = playerTransform[i];
 				closestDistance = dist;
 				index = i;
 			}
@@ -878,7 +876,6 @@ public class Game : MonoBehaviour {
 		// Players at x of 10 or more are left out of the bounds. Starting at -1 and 1 means the
 		// bounds always contain the box from -1 to 1, so the extents are at least 2 by 2.
 		float maxX = -1, minX = 1, maxZ = -1, minZ = 1;
-		int pCnt = 0;
 		for(int i=0; i<playerTransform.Length; i++) {
 			if(playerTransform[i].position.x < 10.0f) {
 				if(playerTransform[i].position.x > maxX)
@@ -889,7 +886,6 @@ public class Game : MonoBehaviour {
 					maxZ = playerTransform[i].position.z;
 				if(playerTransform[i].position.z < minZ)
 					minZ = playerTransform[i].position.z;
-				pCnt++;
 			}
 		}
 		
@@ -984,16 +980,13 @@ public class Game : MonoBehaviour {
 	
 	void ScaleGUITextures() {
 		GUITexture[] gt = FindObjectsOfType(typeof(GUITexture)) as GUITexture[];
-		float aspectRatio = (float)Screen.width / (float)Screen.height;
 		float aspectResolution = 1.5f;
 		// GUI layout is designed for a 3:2 screen. On 16:9 (about 1.778) the x scale is 1.5 /
 		// 1.778 = 0.844 and the offset is (1.778 / 1.5 - 1) * 0.844 = 0.156.
 		float scaleFactor = aspectResolution/((float)Screen.width/(float)Screen.height);
 		Vector3 scale = new Vector3(scaleFactor,1.0f,1.0f);
-		Vector3 origin = Vector3.zero;
-		Vector3 offset = Vector3.zero;
-		float diff = ((float)Screen.width / (float)Screen.height / (1.5f) - 1.0f);
-		offset = new Vector3((diff * scaleFactor), 0.0f, 0.0f);
+		float diff = ((float)Screen.width / (float)Screen.height / aspectResolution - 1.0f);
+		Vector3 offset = new Vector3((diff * scaleFactor), 0.0f, 0.0f);
 		
 		for(int i=0; i<gt.Length; i++) {
 			gt[i].transform.localScale = Vector3.Scale( gt[i].transform.localScale, scale );
@@ -1005,8 +998,6 @@ public class Game : MonoBehaviour {
 		}
 		
 		GUIText[] gtx = FindObjectsOfType(typeof(GUIText)) as GUIText[];
-		
-		float textureScaleFactor = 0.5f * Screen.width / 960.0f + 0.5f * Screen.height / 640.0f;
 		
 		for(int i=0; i<gtx.Length; i++) {
 			if( gtx[i].gameObject.layer != 13 ) {

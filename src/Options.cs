@@ -51,7 +51,6 @@ public class Options : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		int fontSize = (int)(Screen.width * 0.02f);
 		// Averages the width and height ratios against a 960x640 layout; on a 1920x1280 screen the
 		// ratio is 2, so every font doubles.
 		float fontRatio = 0.5f * Screen.width / 960 + 0.5f * Screen.height / 640;
@@ -317,7 +316,6 @@ public class Options : MonoBehaviour {
 		colorMenu.transform.position = new Vector3(0, 1, 0);
 		colorMenuBackground.gameObject.SetActive(true);
 		colorMenuBackground.localPosition = new Vector3(-3.656191f, 0, 3);
-		Color c = Settings.GetColor();
 		slideSpeed = 0.5f;
 		colorMenu.SetActive(true);
 	}

@@ -73,7 +73,6 @@ public class Tokens : MonoBehaviour {
 			{
 				int playerIndex = i%11;
 				Vector3 pos = 0.5f * playerTransform[playerIndex].position + 0.5f*playerTransform[closestPlayers[playerIndex, UnityEngine.Random.Range(2,5)]].position;
-				pos -= Vector3.zero;
 						
 				// check if there is an token too close
 				valid = true;
