@@ -2,8 +2,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// One test for each job of the game, driven as a player drives it.
-public class JobTests {
+// The start and a match, driven as a player drives them.
+public class StartTests {
 	[Fact]
 	public void StartShowsTheTitleWithSavedSettings() {
 		using (Run r = new Run()) {
