@@ -40,7 +40,7 @@ public class PowerUpManager : MonoBehaviour
 	private void Start()
 	{
 		// Scales 28 px from a 960-wide screen using integer math, so a width of 1920 gives 56.
-		powerUpText.fontSize = (int)(28 * Screen.width / 960);
+		powerUpText.fontSize = 28 * Screen.width / 960;
 
 		for (int i = 0; i < powerUp.Length; i++)
 		{
